@@ -8,5 +8,9 @@ namespace DevExpress.Utils.Localization { }
 namespace DevExpress.XtraEditors.DXErrorProvider { }
 namespace DevExpress.XtraEditors.Registrator { }
 namespace DevExpress.XtraEditors.Repository { }
-namespace DevExpress.DataAccess.Native { }
+namespace DevExpress.DataAccess.Native.Data { }
 namespace DevExpress.DataAccess.Native.DB { }
+namespace DevExpress.DataAccess.Native.Objects { }
+namespace DevExpress.DataAccess.Native.Sql { }
+namespace DevExpress.DataAccess.Native.SqlParser { }
+namespace DevExpress.DataAccess.Sql.DataApi { }

@@ -1,0 +1,6 @@
+using DevExpress.XtraEditors;
+
+namespace DevExpress.DataAccess.UI.Native {
+    public class ConditionControl : XtraUserControl {
+    }
+}

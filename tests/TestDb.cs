@@ -1,0 +1,78 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.DataAccess.ConnectionParameters;
+using DevExpress.DataAccess.Sql;
+using DevExpress.DataAccess.UI.Native;
+using DevExpress.DataAccess.Wizard.Services;
+using DevExpress.LookAndFeel;
+using DevExpress.LookAndFeel.DesignService;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The test database from the PG* variables, a designer host like the property grid's, and
+/// the driving of modal dialogs from the tests' own code.
+/// </summary>
+static class TestDb {
+    static string Env(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
+
+    public static PostgreSqlConnectionParameters Parameters(string password = null) =>
+        new PostgreSqlConnectionParameters(Env("PGHOST", "localhost"), Env("PGDATABASE", "dataui"), Env("PGUSER", "dataui"), password ?? Env("PGPASSWORD", "dataui"));
+
+    public static SqlDataConnection Connection() => new SqlDataConnection("test", Parameters());
+
+    class Services : ILookAndFeelService, ISqlWizardOptionsProvider {
+        public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+        public SqlWizardOptions SqlWizardOptions => SqlWizardOptions.EnableCustomSql;
+    }
+
+    /// <summary>
+    /// A data source sited in a design surface that offers the services the editors ask for.
+    /// </summary>
+    public static SqlDataSource HostedDataSource() {
+        var surface = new DesignSurface();
+        surface.BeginLoad(typeof(UserControl));
+        var services = new Services();
+        var container = (IServiceContainer)surface.GetService(typeof(IServiceContainer));
+        container.AddService(typeof(ILookAndFeelService), services);
+        container.AddService(typeof(ISqlWizardOptionsProvider), services);
+        var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+        var dataSource = (SqlDataSource)host.CreateComponent(typeof(SqlDataSource));
+        dataSource.Connection = Connection();
+        return dataSource;
+    }
+
+    public class Context : ITypeDescriptorContext {
+        readonly IServiceProvider services;
+        public Context(object instance, IServiceProvider services) { Instance = instance; this.services = services; }
+        public object Instance { get; }
+        public IContainer Container => null;
+        public PropertyDescriptor PropertyDescriptor => null;
+        public object GetService(Type serviceType) => services.GetService(serviceType);
+        public bool OnComponentChanging() => true;
+        public void OnComponentChanged() { }
+    }
+
+    public static T Find<T>(Control root, string name = null) where T : Control =>
+        root is T found && (name == null || root.Name == name) ? found : root.Controls.Cast<Control>().Select(c => Find<T>(c, name)).FirstOrDefault(c => c != null);
+
+    /// <summary>
+    /// Once a visible form that matches is open, acts on it once.
+    /// </summary>
+    public static void WhenShown(Func<Form, bool> match, Action<Form> act) {
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += (sender, e) => {
+            var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
+            if(form == null)
+                return;
+            timer.Dispose();
+            act(form);
+        };
+        timer.Start();
+    }
+
+    public static void Click(Form form, string buttonName) => Find<Button>(form, buttonName).PerformClick();
+}
