@@ -182,6 +182,7 @@ namespace DevExpress.DataAccess.Sql {
         public string DetailQueryName { get; set; }
     }
 
+    [Designer(typeof(DevExpress.XtraReports.Native.XRSqlDataSourceDesigner))]
     public class SqlDataSource : Component {
         public SqlDataSource() {
             Queries = new SqlQueryCollection(this, 0);

@@ -173,6 +173,8 @@ namespace DevExpress.DataAccess.UI.Native.Data {
             var wizardOptionsProvider = (ISqlWizardOptionsProvider)host.GetService(typeof(ISqlWizardOptionsProvider));
             SqlWizardOptions options = wizardOptionsProvider != null ? wizardOptionsProvider.SqlWizardOptions : SqlWizardOptions.Default;
             var query = QueryHelper.EditQuery(null, lookAndFeel, owner, parameterService, activator, dataSource.Connection, customQueryValidator, options, out schema);
+            if(query == null)
+                return base.CreateInstance(itemType);
             // A name unique within the current queries is assigned before the query is recorded as
             // added.
             query.Name = dataSource.Queries.GenerateUniqueName(query);
