@@ -21,6 +21,8 @@ namespace DevExpress.DataAccess.Localization {
 namespace DevExpress.DataAccess.Native {
     public interface IDataProvider { }
 
+    public interface IEditButtonVisibilityIndicator { }
+
     public interface IErrorHandler {
         void HandleError(Exception exception);
     }

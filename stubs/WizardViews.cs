@@ -1,5 +1,7 @@
 // Stand-in for the data-access wizard framework's page view contracts.
 using System;
+using System.Collections.Generic;
+using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.Native;
 using DevExpress.DataAccess.Sql;
 using DevExpress.DataAccess.Sql.Native;
@@ -16,5 +18,14 @@ namespace DevExpress.DataAccess.Wizard.Views {
         object DataSchema { get; }
         event EventHandler Changed;
         void HandleException(Exception exception);
+    }
+
+    public interface IConnectionPropertiesPageView {
+        string ConnectionName { get; set; }
+        DataConnectionParametersBase DataConnectionParameters { get; set; }
+        IWaitFormActivator WaitFormActivator { get; }
+        void SetConnections(IEnumerable<INamedItem> connections);
+        void InitControls();
+        void SelectProvider(string provider);
     }
 }
