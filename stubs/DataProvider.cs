@@ -82,6 +82,14 @@ namespace DevExpress.DataAccess.Sql.Native {
         public IEnumerable<IParameter> Parameters { get; private set; }
         public object DataSchema { get { return query == null ? null : query.GetResultSchema(connection, Parameters); } }
 
+        /// <summary>
+        /// A null service, such as a missing query validator, is not added.
+        /// </summary>
+        public override void AddService(Type serviceType, object serviceInstance, bool promote) {
+            if(serviceInstance != null)
+                base.AddService(serviceType, serviceInstance, promote);
+        }
+
         public SqlQuery GetQuery() {
             return query;
         }

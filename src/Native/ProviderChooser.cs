@@ -22,7 +22,7 @@ namespace DevExpress.DataAccess.UI.Native {
         readonly TextBox tbUser = new TextBox { Name = "tbUser" };
         readonly TextBox tbPassword = new TextBox { Name = "tbPassword", UseSystemPasswordChar = true };
         readonly TextBox tbConnectionName = new TextBox { Name = "tbConnectionName" };
-        readonly TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+        readonly TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2 };
         readonly GetDatabaseListDelegate getDatabaseList;
         bool connectionNameVisible = true;
 
