@@ -16,10 +16,26 @@ using DevExpress.LookAndFeel.DesignService;
 /// Does a designer host's part: asks for the connection on the library's connection page, then
 /// shows an SQL data source, sited in a design surface, in a property grid.
 /// </summary>
-static class Program {
+public static class Program {
     class Services : ILookAndFeelService, ISqlWizardOptionsProvider {
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public SqlWizardOptions SqlWizardOptions => SqlWizardOptions.EnableCustomSql;
+    }
+
+    /// <summary>
+    /// An SQL data source sited in a design surface that offers the services the editors ask for.
+    /// </summary>
+    public static SqlDataSource HostedDataSource(SqlDataConnection connection) {
+        var surface = new DesignSurface();
+        surface.BeginLoad(typeof(UserControl));
+        var services = new Services();
+        var container = (IServiceContainer)surface.GetService(typeof(IServiceContainer));
+        container.AddService(typeof(ILookAndFeelService), services);
+        container.AddService(typeof(ISqlWizardOptionsProvider), services);
+        var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+        var dataSource = (SqlDataSource)host.CreateComponent(typeof(SqlDataSource));
+        dataSource.Connection = connection;
+        return dataSource;
     }
 
     static string Env(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
@@ -41,15 +57,7 @@ static class Program {
             connection = new SqlDataConnection(view.ConnectionName, view.DataConnectionParameters);
         }
 
-        var surface = new DesignSurface();
-        surface.BeginLoad(typeof(UserControl));
-        var services = new Services();
-        var container = (IServiceContainer)surface.GetService(typeof(IServiceContainer));
-        container.AddService(typeof(ILookAndFeelService), services);
-        container.AddService(typeof(ISqlWizardOptionsProvider), services);
-        var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
-        var dataSource = (SqlDataSource)host.CreateComponent(typeof(SqlDataSource));
-        dataSource.Connection = connection;
+        var dataSource = HostedDataSource(connection);
         var form = new Form { Text = "SQL data source", ClientSize = new Size(480, 520) };
         form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = dataSource });
         Application.Run(form);

@@ -13,7 +13,7 @@ public class CollectionEditorTests {
 
     [Fact]
     public void EditSessionAppliesRenamesRemovalsChangesAndAdditions() {
-        var dataSource = TestDb.HostedDataSource();
+        var dataSource = Program.HostedDataSource(TestDb.Connection());
         dataSource.Queries.AddRange(new SqlQuery[] {
             new TableQuery("categories", new[] { "id", "name" }) { Name = "Categories" },
             new CustomSqlQuery("SELECT id FROM products") { Name = "Products" },

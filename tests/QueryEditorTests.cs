@@ -9,20 +9,24 @@ using DevExpress.LookAndFeel;
 using Xunit;
 
 public class QueryEditorTests {
-    [Fact]
-    public void QueryOnMissingTableTakesTheInvalidQueryPath() {
+    static string EditAnsweringDialog(SqlQuery query, SqlDataConnection connection, DialogResult answer) {
         string caption = null;
-        TestDb.WhenShown(f => f.Text == "Query Editor", f => { caption = f.Text; f.DialogResult = DialogResult.Cancel; });
+        TestDb.WhenShown(f => f.Text == "Query Editor" || f.Text == "Error", f => { caption = f.Text; f.DialogResult = answer; });
         object schema;
-        var result = new TableQuery("missing", new[] { "id" }).EditQuery(new UserLookAndFeel(), null, null, null, TestDb.Connection(), null, SqlWizardOptions.Default, out schema);
-        Assert.Equal("Query Editor", caption);
-        Assert.Null(result);
+        Assert.Null(query.EditQuery(new UserLookAndFeel(), null, null, null, connection, null, SqlWizardOptions.Default, out schema));
         Assert.Null(schema);
+        return caption;
+    }
+
+    [Fact]
+    public void EditStopsOnConnectionErrorAndKeepsInvalidQueryOnCancel() {
+        Assert.Equal("Error", EditAnsweringDialog(new CustomSqlQuery("SELECT 1"), new SqlDataConnection("test", TestDb.Parameters("wrong password")), DialogResult.OK));
+        Assert.Equal("Query Editor", EditAnsweringDialog(new TableQuery("missing", new[] { "id" }), TestDb.Connection(), DialogResult.Cancel));
     }
 
     [Fact]
     public void WizardFromQueryRowReturnsQueryWithParametersAndStoresSchema() {
-        var dataSource = TestDb.HostedDataSource();
+        var dataSource = Program.HostedDataSource(TestDb.Connection());
         dataSource.Queries.Add(new CustomSqlQuery("SELECT id FROM products WHERE category_id = @category") {
             Name = "Products", Parameters = { new QueryParameter { Name = "category", Type = typeof(int), Value = 1 } }
         });

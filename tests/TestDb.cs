@@ -1,19 +1,14 @@
 using System;
 using System.ComponentModel;
-using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.Sql;
-using DevExpress.DataAccess.UI.Native;
-using DevExpress.DataAccess.Wizard.Services;
-using DevExpress.LookAndFeel;
-using DevExpress.LookAndFeel.DesignService;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The test database from the PG* variables, a designer host like the property grid's, and
+/// The test database from the PG* variables, a query row's context, and
 /// the driving of modal dialogs from the tests' own code.
 /// </summary>
 static class TestDb {
@@ -23,27 +18,6 @@ static class TestDb {
         new PostgreSqlConnectionParameters(Env("PGHOST", "localhost"), Env("PGDATABASE", "dataui"), Env("PGUSER", "dataui"), password ?? Env("PGPASSWORD", "dataui"));
 
     public static SqlDataConnection Connection() => new SqlDataConnection("test", Parameters());
-
-    class Services : ILookAndFeelService, ISqlWizardOptionsProvider {
-        public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-        public SqlWizardOptions SqlWizardOptions => SqlWizardOptions.EnableCustomSql;
-    }
-
-    /// <summary>
-    /// A data source sited in a design surface that offers the services the editors ask for.
-    /// </summary>
-    public static SqlDataSource HostedDataSource() {
-        var surface = new DesignSurface();
-        surface.BeginLoad(typeof(UserControl));
-        var services = new Services();
-        var container = (IServiceContainer)surface.GetService(typeof(IServiceContainer));
-        container.AddService(typeof(ILookAndFeelService), services);
-        container.AddService(typeof(ISqlWizardOptionsProvider), services);
-        var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
-        var dataSource = (SqlDataSource)host.CreateComponent(typeof(SqlDataSource));
-        dataSource.Connection = Connection();
-        return dataSource;
-    }
 
     public class Context : ITypeDescriptorContext {
         readonly IServiceProvider services;
