@@ -30,14 +30,27 @@ public class QueryEditorTests {
         dataSource.Queries.Add(new CustomSqlQuery("SELECT id FROM products WHERE category_id = @category") {
             Name = "Products", Parameters = { new QueryParameter { Name = "category", Type = typeof(int), Value = 1 } }
         });
+        bool invalidSqlKeptPage = false, backReturned = false;
         TestDb.WhenShown(f => TestDb.Find<ConfigureQueryPageView>(f) != null, wizard => {
-            TestDb.Find<TextBox>(wizard, "memoSql").Text = "SELECT id, name FROM products WHERE category_id = @category";
-            TestDb.WhenShown(f => TestDb.Find<ConfigureParametersPageView>(f) != null, f => TestDb.Click(f, "finishButton"));
+            var memo = TestDb.Find<TextBox>(wizard, "memoSql");
+            memo.Text = "SELECT missing FROM products";
+            TestDb.WhenShown(f => f.Text == "Validation", f => f.DialogResult = DialogResult.OK);
+            TestDb.Click(wizard, "nextButton");
+            invalidSqlKeptPage = TestDb.Find<ConfigureQueryPageView>(wizard) != null;
+            memo.Text = "SELECT id, name FROM products WHERE category_id = @category";
+            TestDb.WhenShown(f => TestDb.Find<ConfigureParametersPageView>(f) != null, f => {
+                TestDb.Click(f, "backButton");
+                backReturned = TestDb.Find<ConfigureQueryPageView>(f) != null;
+                TestDb.Click(f, "nextButton");
+                TestDb.Click(f, "finishButton");
+            });
             TestDb.Click(wizard, "nextButton");
         });
         var editor = new QueryEditor();
         var context = new TestDb.Context(dataSource.Queries, dataSource.Site);
         var query = Assert.IsType<CustomSqlQuery>(editor.EditValue(context, context, dataSource.Queries[0]));
+        Assert.True(invalidSqlKeptPage);
+        Assert.True(backReturned);
         Assert.Equal("Products", query.Name);
         Assert.Equal("SELECT id, name FROM products WHERE category_id = @category", query.Sql);
         Assert.Equal(1, query.Parameters.Single().Value);
