@@ -40,13 +40,19 @@ public static class Program {
 
     static string Env(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
 
+    /// <summary>
+    /// The server settings from the PG* variables, by default this machine's test database.
+    /// </summary>
+    public static PostgreSqlConnectionParameters ConnectionParameters() =>
+        new PostgreSqlConnectionParameters(Env("PGHOST", "localhost"), Env("PGDATABASE", "dataui"), Env("PGUSER", "dataui"), Env("PGPASSWORD", "dataui"));
+
     [STAThread]
     static void Main() {
         var page = new ConnectionPropertiesPageView { Dock = DockStyle.Fill };
         IConnectionPropertiesPageView view = page;
         view.InitControls();
         view.SetConnections(new INamedItem[0]);
-        view.DataConnectionParameters = new PostgreSqlConnectionParameters(Env("PGHOST", "localhost"), Env("PGDATABASE", "dataui"), Env("PGUSER", "dataui"), Env("PGPASSWORD", "dataui"));
+        view.DataConnectionParameters = ConnectionParameters();
         SqlDataConnection connection;
         using(var dialog = new Form { Text = page.HeaderDescription, ClientSize = new Size(560, 400) }) {
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };

@@ -55,10 +55,8 @@ namespace DevExpress.DataAccess.Sql {
         internal DataTable GetResultSchema(SqlDataConnection connection, IEnumerable<IParameter> parameters) {
             using(var db = connection.CreateConnection())
             using(var command = new NpgsqlCommand(GetSql(), db)) {
-                foreach(var parameter in Parameters) {
-                    var given = parameters?.FirstOrDefault(p => p.Name == parameter.Name);
-                    command.Parameters.AddWithValue(parameter.Name, (given ?? parameter).Value ?? DBNull.Value);
-                }
+                foreach(var parameter in ParametersEvaluator.EvaluateParameters(parameters, Parameters))
+                    command.Parameters.AddWithValue(parameter.Name, parameter.Value ?? DBNull.Value);
                 var table = new DataTable(Name);
                 using(var reader = command.ExecuteReader(CommandBehavior.SchemaOnly))
                     for(int i = 0; i < reader.FieldCount; i++)

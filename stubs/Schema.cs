@@ -161,15 +161,15 @@ namespace DevExpress.DataAccess.Sql.Native {
     public static class QueryValidatorHelper {
         /// <summary>
         /// Custom SQL goes through the given validator first; then the query runs schema-only, and
-        /// a database error becomes a ValidationException.
+        /// a database error becomes a ValidationException. Returns the query's result schema.
         /// </summary>
-        public static void Validate(SqlQuery query, ICustomQueryValidator customQueryValidator, DataConnectionParametersBase connectionParameters, IEnumerable<IParameter> parameters) {
+        public static object Validate(SqlQuery query, ICustomQueryValidator customQueryValidator, DataConnectionParametersBase connectionParameters, IEnumerable<IParameter> parameters) {
             var customQuery = query as CustomSqlQuery;
             string message = null;
             if(customQuery != null && customQueryValidator != null && !customQueryValidator.Validate(connectionParameters, customQuery.Sql, ref message))
                 throw new ValidationException(message);
             try {
-                query.GetResultSchema(new SqlDataConnection(null, connectionParameters), parameters);
+                return query.GetResultSchema(new SqlDataConnection(null, connectionParameters), parameters);
             } catch(DbException ex) {
                 throw new ValidationException(ex.Message);
             }

@@ -152,16 +152,29 @@ namespace DevExpress.DataAccess.Wizard.Presenters {
 
         public bool Commit() {
             var query = view.Query;
-            ConfigureSqlParametersPage<TModel, TClient>.AddArguments(query, client.DBSchemaProvider, Model.DataConnection);
+            AddArguments(query);
+            object schema;
             try {
-                QueryValidatorHelper.Validate(query, client.CustomQueryValidator, Model.DataConnection.ConnectionParameters, client.ParameterService?.Parameters);
+                schema = QueryValidatorHelper.Validate(query, client.CustomQueryValidator, Model.DataConnection.ConnectionParameters, client.ParameterService?.Parameters);
             } catch(ValidationException ex) {
                 view.HandleException(ex);
                 return false;
             }
             Model.Query = query;
-            Model.DataSchema = view.DataSchema ?? query.GetResultSchema(Model.DataConnection, client.ParameterService?.Parameters);
+            Model.DataSchema = view.DataSchema ?? schema;
             return true;
+        }
+
+        /// <summary>
+        /// A stored procedure query without parameters gets one for each argument of its function.
+        /// </summary>
+        void AddArguments(SqlQuery query) {
+            var storedProcQuery = query as StoredProcQuery;
+            if(storedProcQuery == null || storedProcQuery.Parameters.Count > 0)
+                return;
+            var procedure = client.DBSchemaProvider.GetProcedures(Model.DataConnection).FirstOrDefault(p => p.Name == storedProcQuery.StoredProcName);
+            if(procedure != null)
+                storedProcQuery.Parameters.AddRange(procedure.Arguments.Select(a => new QueryParameter { Name = a.Name, Type = a.Type, Value = a.Type.IsValueType ? Activator.CreateInstance(a.Type) : null }));
         }
 
         public Type GetNextPageType() {
@@ -183,20 +196,7 @@ namespace DevExpress.DataAccess.Wizard.Presenters {
         public bool FinishEnabled { get { return true; } }
         public event EventHandler Changed;
 
-        /// <summary>
-        /// A stored procedure query without parameters gets one for each argument of its function.
-        /// </summary>
-        internal static void AddArguments(SqlQuery query, IDBSchemaProvider schemaProvider, SqlDataConnection connection) {
-            var storedProcQuery = query as StoredProcQuery;
-            if(storedProcQuery == null || storedProcQuery.Parameters.Count > 0)
-                return;
-            var procedure = schemaProvider.GetProcedures(connection).FirstOrDefault(p => p.Name == storedProcQuery.StoredProcName);
-            if(procedure != null)
-                storedProcQuery.Parameters.AddRange(procedure.Arguments.Select(a => new QueryParameter { Name = a.Name, Type = a.Type, Value = a.Type.IsValueType ? Activator.CreateInstance(a.Type) : null }));
-        }
-
         public void Begin() {
-            AddArguments(Model.Query, client.DBSchemaProvider, Model.DataConnection);
             view.Initialize(Model.Query.Parameters);
         }
 

@@ -12,10 +12,11 @@ using DevExpress.DataAccess.Sql;
 /// the driving of modal dialogs from the tests' own code.
 /// </summary>
 static class TestDb {
-    static string Env(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
-
-    public static PostgreSqlConnectionParameters Parameters(string password = null) =>
-        new PostgreSqlConnectionParameters(Env("PGHOST", "localhost"), Env("PGDATABASE", "dataui"), Env("PGUSER", "dataui"), password ?? Env("PGPASSWORD", "dataui"));
+    public static PostgreSqlConnectionParameters Parameters(string password = null) {
+        var parameters = Program.ConnectionParameters();
+        parameters.Password = password ?? parameters.Password;
+        return parameters;
+    }
 
     public static SqlDataConnection Connection() => new SqlDataConnection("test", Parameters());
 

@@ -13,11 +13,9 @@ namespace DevExpress.DataAccess.UI.Wizard {
     /// Runs a modal wizard that starts on StartPage and walks the pages the factory builds.
     /// </summary>
     public abstract class DataSourceWizardRunnerBase<TModel, TClient> {
-        readonly UserLookAndFeel lookAndFeel;
         readonly IWin32Window owner;
 
         protected DataSourceWizardRunnerBase(UserLookAndFeel lookAndFeel, IWin32Window owner) {
-            this.lookAndFeel = lookAndFeel;
             this.owner = owner;
         }
 
