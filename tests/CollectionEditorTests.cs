@@ -1,3 +1,4 @@
+using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -29,6 +30,8 @@ public class CollectionEditorTests {
             ((CustomSqlQuery)items[1]).Sql = "SELECT id, price FROM products";
             list.SelectedItem = items[2];
             TestDb.Click(form, "removeButton");
+            TestDb.WhenShown(f => TestDb.Find<ConfigureQueryPageView>(f) != null, wizard => TestDb.Click(wizard, "cancelButton"));
+            TestDb.Click(form, "addButton");
             TestDb.WhenShown(f => TestDb.Find<ConfigureQueryPageView>(f) != null, wizard => {
                 TestDb.Find<TextBox>(wizard, "memoSql").Text = "SELECT name FROM products";
                 TestDb.Click(wizard, "finishButton");
@@ -37,10 +40,13 @@ public class CollectionEditorTests {
             TestDb.WhenShown(f => f.Text == "Confirm", f => f.DialogResult = DialogResult.Yes);
             TestDb.Click(form, "okButton");
         });
+        object changed = null;
+        ((IComponentChangeService)dataSource.Site.GetService(typeof(IComponentChangeService))).ComponentChanged += (sender, e) => changed = e.Component;
         var context = new TestDb.Context(dataSource, dataSource.Site);
         Assert.Same(dataSource.Queries, new SqlQueryCollectionEditor().EditValue(context, context, dataSource.Queries));
 
         Assert.Equal(new[] { "Groups", "Products", "CustomSqlQuery" }, dataSource.Queries.Select(q => q.Name));
+        Assert.Same(dataSource, changed);
         Assert.Equal("Groups", dataSource.Relations[0].MasterQueryName);
         Assert.Equal(new[] { "CustomSqlQuery", "Groups", "Products" }, dataSource.ResultSchemaParts.Keys.OrderBy(k => k));
         Assert.Equal(new[] { "id", "name" }, Columns(dataSource, "Groups"));

@@ -57,4 +57,21 @@ public class QueryEditorTests {
         var schema = (DataTable)dataSource.ResultSchemaParts["Products"];
         Assert.Equal(new[] { "id", "name" }, schema.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
     }
+
+    [Fact]
+    public void NewQueryStartsAnEmptyWizard() {
+        var dataSource = Program.HostedDataSource(TestDb.Connection());
+        TestDb.WhenShown(f => f.Text == "Query Editor", f => {
+            if(TestDb.Find<ConfigureQueryPageView>(f) == null) {
+                f.DialogResult = DialogResult.Cancel;
+                return;
+            }
+            TestDb.Find<TextBox>(f, "memoSql").Text = "SELECT id FROM categories";
+            TestDb.Click(f, "finishButton");
+        });
+        var context = new TestDb.Context(dataSource.Queries, dataSource.Site);
+        var query = Assert.IsType<CustomSqlQuery>(new QueryEditor().EditValue(context, context, null));
+        Assert.Equal("SELECT id FROM categories", query.Sql);
+        Assert.True(dataSource.ResultSchemaParts.ContainsKey(query.Name));
+    }
 }

@@ -14,7 +14,9 @@ public class QueryPageTests {
     public void PageBuildsCustomSqlAndStoredProcQueriesWithTheOriginalParameters() {
         var view = new ConfigureQueryPageView();
         var original = new CustomSqlQuery("SELECT 1") { Parameters = { Category() } };
-        view.Initialize(new DBSchemaProvider(), null, null, original, TestDb.Connection(), original.Sql, true, null);
+        var schema = new object();
+        view.Initialize(new DBSchemaProvider(), null, schema, original, TestDb.Connection(), original.Sql, true, null);
+        Assert.Same(schema, view.DataSchema);
         TestDb.Find<TextBox>(view, "memoSql").Text = "SELECT * FROM products WHERE category_id = @category";
         var custom = Assert.IsType<CustomSqlQuery>(view.Query);
         Assert.Equal("SELECT * FROM products WHERE category_id = @category", custom.Sql);

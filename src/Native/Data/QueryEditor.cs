@@ -48,9 +48,9 @@ namespace DevExpress.DataAccess.UI.Native.Data {
                 query = (SqlQuery)value;
                 name = query.Name;
             } else {
-                // A null value means a brand-new query, so the wizard starts from an empty table
-                // query and no name is kept.
-                query = new TableQuery();
+                // A null value means a brand-new query, so the wizard starts with no query and no
+                // name is kept.
+                query = null;
                 name = null;
             }
 

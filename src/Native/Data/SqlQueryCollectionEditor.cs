@@ -148,7 +148,7 @@ namespace DevExpress.DataAccess.UI.Native.Data {
         void RaiseComponentChanged(object source, string member) {
             IComponentChangeService changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
             if(changeService != null)
-                changeService.OnComponentChanged(this, member == null ? null : TypeDescriptor.GetProperties(source).Find(member, false), null, null);
+                changeService.OnComponentChanged(source, member == null ? null : TypeDescriptor.GetProperties(source).Find(member, false), null, null);
         }
 
         /// <summary>

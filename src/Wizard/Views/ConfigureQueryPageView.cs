@@ -54,6 +54,7 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
         public void Initialize(IDBSchemaProvider dbSchemaProvider, IParameterService parameterService, object dataSchema, SqlQuery query, SqlDataConnection dataConnection, string sqlQuery, bool allowCustomSql, ICustomQueryValidator customQueryValidator)
         {
             queryControl.DataSchema = dataSchema;
+            dataChemaBackup = dataSchema;
             originalParameters = query == null ? null : query.Parameters;
             // This runs before the early return, so the query control gets its schema provider and
             // connection even when the page opens in stored procedure mode.
