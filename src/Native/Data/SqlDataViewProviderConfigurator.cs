@@ -37,8 +37,7 @@ namespace DevExpress.DataAccess.UI.Native.Data {
         }
 
         public override DataConnectionBase CreateDataConnectionInstance(string name, DataConnectionParametersBase connectionParameters) {
-            SqlDataConnection connection = new SqlDataConnection(name, connectionParameters);
-            return connection;
+            return new SqlDataConnection(name, connectionParameters);
         }
     }
 }
