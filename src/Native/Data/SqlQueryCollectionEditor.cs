@@ -88,12 +88,12 @@ namespace DevExpress.DataAccess.UI.Native.Data {
             removed.Clear();
             removed = null; //more memory safety
             foreach(var pair in originals) {
-                SqlQuery unknown = pair.Key;
+                SqlQuery edited = pair.Key;
                 SqlQuery original = pair.Value;
-                if(!string.Equals(unknown.Name, original.Name)) {
+                if(!string.Equals(edited.Name, original.Name)) {
                     //renamed
                     string oldName = original.Name;
-                    string newName = unknown.Name;
+                    string newName = edited.Name;
                     // Relations name queries by name, so both ends are moved to the new name along
                     // with the schema part.
                     foreach(var relation in dataSource.Relations) {
@@ -109,9 +109,9 @@ namespace DevExpress.DataAccess.UI.Native.Data {
                     original.Name = newName;
                 }
                 //if changed (different command), add it to the list of query to rebuild result table
-                if(!SqlQuery.EqualityComparer.Equals(unknown, original)) {
+                if(!SqlQuery.EqualityComparer.Equals(edited, original)) {
                     changed = true;
-                    modified.Add(unknown);
+                    modified.Add(edited);
                 }
             }
             originals.Clear();

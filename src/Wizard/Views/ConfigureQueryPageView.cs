@@ -32,7 +32,7 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
         private StoredProcControl storedProcControl;
         private QueryControl queryControl;
         private string storedProcName;
-        private object dataChemaBackup;
+        private object dataSchemaBackup;
         private SqlQuery queryControlBackup;
         private SqlQuery query;
         /// <summary>
@@ -54,7 +54,7 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
         public void Initialize(IDBSchemaProvider dbSchemaProvider, IParameterService parameterService, object dataSchema, SqlQuery query, SqlDataConnection dataConnection, string sqlQuery, bool allowCustomSql, ICustomQueryValidator customQueryValidator)
         {
             queryControl.DataSchema = dataSchema;
-            dataChemaBackup = dataSchema;
+            dataSchemaBackup = dataSchema;
             originalParameters = query == null ? null : query.Parameters;
             // This runs before the early return, so the query control gets its schema provider and
             // connection even when the page opens in stored procedure mode.
@@ -173,7 +173,7 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
                 // mode is chosen again.
                 storedProcName = StoredProcControl.StoredProcedureName;
                 StoredProcControl.StoredProcedureName = null;
-                queryControl.DataSchema = dataChemaBackup;
+                queryControl.DataSchema = dataSchemaBackup;
                 query = queryControlBackup;
                 tableLayoutPanel1.Controls.Remove(StoredProcControl);
                 tableLayoutPanel1.Controls.Add(QueryControl, 1, 2);
@@ -192,7 +192,7 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
             {
                 // Saves the query-mode schema so that returning to query mode restores it.
                 queryControlBackup = query;
-                dataChemaBackup = queryControl.DataSchema;
+                dataSchemaBackup = queryControl.DataSchema;
                 storedProcControl.StoredProcedureName = storedProcName;
                 StoredProcControl.Init();
                 tableLayoutPanel1.Controls.Remove(QueryControl);

@@ -78,11 +78,11 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
         }
         internal void RaiseChanged()
         {
-            if(dg != null)
-                dg(this, EventArgs.Empty);
+            if(changed != null)
+                changed(this, EventArgs.Empty);
         }
 
-        private void sbRunQueryBuilder_Click(object sender, EventArgs e)
+        private void btnRunQueryBuilder_Click(object sender, EventArgs e)
         {
             // Typed SQL is wrapped in a new CustomSqlQuery so the designer starts from the text in
             // the editor.
@@ -135,8 +135,8 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
                     // A custom SQL result carries no data schema.
                     dataSchema = query is CustomSqlQuery ? null : dataProvider.DataSchema;
                     isCustomSql = false;
-                    if(dg != null)
-                        dg(this, EventArgs.Empty);
+                    if(changed != null)
+                        changed(this, EventArgs.Empty);
                 }
             }
         }
@@ -147,9 +147,9 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
         /// </summary>
         void SetSQLSafe()
         {
-            memoSql.EditValueChanged -= new EventHandler(msSQL_EditValueChanged);
+            memoSql.EditValueChanged -= new EventHandler(memoSql_EditValueChanged);
             memoSql.EditValue = FormatSql(sqlQuery);
-            memoSql.EditValueChanged += new EventHandler(msSQL_EditValueChanged);
+            memoSql.EditValueChanged += new EventHandler(memoSql_EditValueChanged);
         }
 
         /// <summary>
@@ -199,25 +199,25 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
             this.customQueryValidator = customQueryValidator;
         }
 
-        private void msSQL_EditValueChanged(object sender, EventArgs e)
+        private void memoSql_EditValueChanged(object sender, EventArgs e)
         {
             // Any user edit turns the SQL into custom SQL and drops the designer's schema.
             isCustomSql = true;
             sqlQuery = (string)memoSql.EditValue;
             dataSchema = null;
-            if(dg != null)
-                dg(this, EventArgs.Empty);
+            if(changed != null)
+                changed(this, EventArgs.Empty);
         }
 
         /// <summary>
         /// Backing delegate for Changed. RaiseChanged lets the hosting page fire it after a mode
         /// switch.
         /// </summary>
-        event EventHandler dg;
+        event EventHandler changed;
         public event EventHandler Changed
         {
-            add { dg += value; }
-            remove { dg -= value; }
+            add { changed += value; }
+            remove { changed -= value; }
         }
 
         protected override void Dispose(bool disposing)
@@ -246,11 +246,11 @@ namespace DevExpress.DataAccess.UI.Wizard.Views
             // memoSql
             resources.ApplyResources(memoSql, "memoSql");
             memoSql.Name = "memoSql";
-            memoSql.EditValueChanged += new EventHandler(msSQL_EditValueChanged);
+            memoSql.EditValueChanged += new EventHandler(memoSql_EditValueChanged);
             // btnRunQueryBuilder
             resources.ApplyResources(btnRunQueryBuilder, "btnRunQueryBuilder");
             btnRunQueryBuilder.Name = "btnRunQueryBuilder";
-            btnRunQueryBuilder.Click += new EventHandler(sbRunQueryBuilder_Click);
+            btnRunQueryBuilder.Click += new EventHandler(btnRunQueryBuilder_Click);
             // lblCaption
             resources.ApplyResources(lblCaption, "lblCaption");
             lblCaption.Name = "lblCaption";
